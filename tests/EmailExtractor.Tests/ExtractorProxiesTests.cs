@@ -80,7 +80,7 @@ namespace EmailExtractor.Tests
         public void ExtractFromPath_MissingFile_WritesFileNotFound()
         {
             List<string> found = null;
-            string output = CaptureOutput(() => found = ExtractorProxies.ExtractFromPath(Path.Combine(Path.GetTempPath(), "missing.txt")));
+            string output = CaptureOutput(() => found = ExtractorProxies.ExtractFromPath(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".txt")));
 
             Assert.Equal("File not found.\n", output);
             Assert.Empty(found);
