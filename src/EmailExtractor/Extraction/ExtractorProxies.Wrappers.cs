@@ -47,7 +47,7 @@ namespace EmailExtractor.Extraction
         public static string ReadLine() => Console.ReadLine();
         public static void WriteLine(string b) => Console.WriteLine(b);
 
-        public static List<string> ExtractFromPath(string b) => NotContentIndexedAllowLeadingSign(b);
+        public static List<string> ExtractFromPath(string b) => ExtractByExtension(b);
 
         public static string GetFileNameWithoutExtension(string b) => Path.GetFileNameWithoutExtension(b);
         /// <summary>
@@ -71,7 +71,7 @@ namespace EmailExtractor.Extraction
         /// it edits the shared results.
         /// </summary>
         public static List<string> GetEmails() => Emails;
-        public static void SaveList(List<string> b, string c) => ThrowOnUnmappableCharMaskUCOMIStream(b, c);
+        public static void SaveList(List<string> b, string c) => WriteLines(b, c);
         public static ConsoleKeyInfo ReadKey() => Console.ReadKey();
         /// <summary>
         /// new StreamWriter(path) creates or overwrites the file and writes UTF-8. Lines are
@@ -117,13 +117,13 @@ namespace EmailExtractor.Extraction
         /// </summary>
         public static bool StringEquals(string b, string c) => b == c;
         public static List<string> GetResultList() => Emails;
-        public static List<string> ExtractFromLines(string b, string c) => setExecutionsetAll(b, c);
+        public static List<string> ExtractFromLines(string b, string c) => MatchLines(b, c);
         /// <summary>
         /// AddRange appends in enumeration order and throws ArgumentNullException if c is null.
         /// </summary>
         public static void AddAll(List<string> b, IEnumerable<string> c) => b.AddRange(c);
-        public static List<string> ExtractFromFile(string b, string c) => FoundEndOfHebrewNumberParsingInfo(b, c);
-        public static List<string> ExtractFromText(string b) => setPrimaryIdentitySelectorgetHashElements(b);
+        public static List<string> ExtractFromFile(string b, string c) => MatchFields(b, c);
+        public static List<string> ExtractFromText(string b) => MatchWholeText(b);
         public static void WriteFilterMessage(string b) => Console.WriteLine(b);
         /// <summary>
         /// The slot index is the contract: each slot stores an untyped address, and it must be cast
@@ -291,7 +291,7 @@ namespace EmailExtractor.Extraction
         private static unsafe void InitializeCallbackTable()
         {
             callbackTable = new nint[1];
-            callbackTable[0] = (nint)(delegate*<object, void>)(&ProcessMessageStartStateManagerRunningState);
+            callbackTable[0] = (nint)(delegate*<object, void>)(&RunSession);
         }
 
         /// <summary>
@@ -303,8 +303,8 @@ namespace EmailExtractor.Extraction
         public static void RunInitializeLineTable() => InitializeLineTable();
         public static void RunInitializeSplitTable() => InitializeSplitTable();
         public static void RunInitializeFilterTable() => InitializeFilterTable();
-        public static void RunFirstInitializer() => FieldTypeTripleDESCryptoServiceProvider();
-        public static void RunSecondInitializer() => getNextsetUseStdAsciiRules();
+        public static void RunFirstInitializer() => InitializeSessionTable();
+        public static void RunSecondInitializer() => InitializeSaveTable();
         /// <summary>
         /// Returns a new list each call, separate from Emails.
         /// </summary>

@@ -43,7 +43,7 @@ namespace EmailExtractor.Extraction
         /// <summary>
         /// Fills auxiliaryTable with the console group, SetTitle in slot 0 to ReadKey in slot 13.
         /// </summary>
-        private static unsafe void FieldTypeTripleDESCryptoServiceProvider()
+        private static unsafe void InitializeSessionTable()
         {
             auxiliaryTable = new nint[14];
             auxiliaryTable[0] = (nint)(delegate*<string, void>)(&SetTitle);
@@ -66,7 +66,7 @@ namespace EmailExtractor.Extraction
         /// Fills secondaryTable with the writer group, CreateWriter in slot 0 to WriteSaveError in
         /// slot 9.
         /// </summary>
-        private static unsafe void getNextsetUseStdAsciiRules()
+        private static unsafe void InitializeSaveTable()
         {
             secondaryTable = new nint[10];
             secondaryTable[0] = (nint)(delegate*<string, StreamWriter>)(&CreateWriter);
@@ -85,7 +85,7 @@ namespace EmailExtractor.Extraction
         /// The console session: asks for a path, prints the addresses found there, saves them to
         /// name_emails.txt in the current folder and waits for a key. b is not read.
         /// </summary>
-        private static unsafe void ProcessMessageStartStateManagerRunningState(object b)
+        private static unsafe void RunSession(object b)
         {
             ((delegate*<string, void>)auxiliaryTable[0])("Email Extractor");
             ((delegate*<string, void>)auxiliaryTable[1])("Enter the file path: ");
@@ -106,7 +106,7 @@ namespace EmailExtractor.Extraction
         /// Picks the reader by extension, adds what it finds to the shared list and returns that
         /// list; a missing file only writes a message.
         /// </summary>
-        private static unsafe List<string> NotContentIndexedAllowLeadingSign(string b)
+        private static unsafe List<string> ExtractByExtension(string b)
         {
             if (!((delegate*<string, bool>)fileFilterTable[0])(b))
             {
@@ -144,7 +144,7 @@ namespace EmailExtractor.Extraction
         /// Matches pattern c in each line of file b; a read error is written and the addresses
         /// found so far are returned.
         /// </summary>
-        private static unsafe List<string> setExecutionsetAll(string b, string c)
+        private static unsafe List<string> MatchLines(string b, string c)
         {
             List<string> found = ((delegate*<List<string>>)lineTable[0])();
             try
@@ -166,7 +166,7 @@ namespace EmailExtractor.Extraction
         /// Matches pattern c in each comma-separated field of file b; a read error is written and
         /// the addresses found so far are returned.
         /// </summary>
-        private static unsafe List<string> FoundEndOfHebrewNumberParsingInfo(string b, string c)
+        private static unsafe List<string> MatchFields(string b, string c)
         {
             List<string> found = ((delegate*<List<string>>)splitTable[0])();
             try
@@ -188,7 +188,7 @@ namespace EmailExtractor.Extraction
         /// <summary>
         /// Matches the address pattern once over the whole text of file b; nothing is caught.
         /// </summary>
-        private static unsafe List<string> setPrimaryIdentitySelectorgetHashElements(string b)
+        private static unsafe List<string> MatchWholeText(string b)
         {
             List<string> found = ((delegate*<List<string>>)textTable[0])();
             string text = ((delegate*<string, string>)textTable[1])(b);
@@ -201,7 +201,7 @@ namespace EmailExtractor.Extraction
         /// Writes each item of b on its own line of file c, created or overwritten; the writer is
         /// disposed even when a write fails, and any error is written.
         /// </summary>
-        private static unsafe void ThrowOnUnmappableCharMaskUCOMIStream(List<string> b, string c)
+        private static unsafe void WriteLines(List<string> b, string c)
         {
             try
             {
