@@ -24,13 +24,13 @@ namespace EmailExtractor.Extraction
         /// </summary>
         public static List<string> Emails = new List<string>();
 
-        private static nint[] auxiliaryTable;
+        private static nint[] sessionTable;
         /// <summary>
         /// List&lt;string&gt;.Enumerator is a struct, so this field must be passed by ref to
         /// MoveNext and GetCurrent for the field itself to advance.
         /// </summary>
         private static List<string>.Enumerator resultEnumerator;
-        private static nint[] secondaryTable;
+        private static nint[] saveTable;
         private static nint[] fileFilterTable;
         private static nint[] splitTable;
         private static nint[] lineTable;
@@ -303,8 +303,8 @@ namespace EmailExtractor.Extraction
         public static void RunInitializeLineTable() => InitializeLineTable();
         public static void RunInitializeSplitTable() => InitializeSplitTable();
         public static void RunInitializeFilterTable() => InitializeFilterTable();
-        public static void RunFirstInitializer() => InitializeSessionTable();
-        public static void RunSecondInitializer() => InitializeSaveTable();
+        public static void RunInitializeSessionTable() => InitializeSessionTable();
+        public static void RunInitializeSaveTable() => InitializeSaveTable();
         /// <summary>
         /// Returns a new list each call, separate from Emails.
         /// </summary>
@@ -323,8 +323,8 @@ namespace EmailExtractor.Extraction
             startupTable[2] = (nint)(delegate*<void>)(&RunInitializeLineTable);
             startupTable[3] = (nint)(delegate*<void>)(&RunInitializeSplitTable);
             startupTable[4] = (nint)(delegate*<void>)(&RunInitializeFilterTable);
-            startupTable[5] = (nint)(delegate*<void>)(&RunFirstInitializer);
-            startupTable[6] = (nint)(delegate*<void>)(&RunSecondInitializer);
+            startupTable[5] = (nint)(delegate*<void>)(&RunInitializeSessionTable);
+            startupTable[6] = (nint)(delegate*<void>)(&RunInitializeSaveTable);
             startupTable[7] = (nint)(delegate*<List<string>>)(&CreateEmptyList);
         }
     }

@@ -41,44 +41,44 @@ namespace EmailExtractor.Extraction
         }
 
         /// <summary>
-        /// Fills auxiliaryTable with the console group, SetTitle in slot 0 to ReadKey in slot 13.
+        /// Fills sessionTable with the console group, SetTitle in slot 0 to ReadKey in slot 13.
         /// </summary>
         private static unsafe void InitializeSessionTable()
         {
-            auxiliaryTable = new nint[14];
-            auxiliaryTable[0] = (nint)(delegate*<string, void>)(&SetTitle);
-            auxiliaryTable[1] = (nint)(delegate*<string, void>)(&Write);
-            auxiliaryTable[2] = (nint)(delegate*<string>)(&ReadLine);
-            auxiliaryTable[3] = (nint)(delegate*<string, void>)(&WriteLine);
-            auxiliaryTable[4] = (nint)(delegate*<string, List<string>>)(&ExtractFromPath);
-            auxiliaryTable[5] = (nint)(delegate*<string, string>)(&GetFileNameWithoutExtension);
-            auxiliaryTable[6] = (nint)(delegate*<string, string, string, string>)(&Concat3);
-            auxiliaryTable[7] = (nint)(delegate*<List<string>, List<string>.Enumerator>)(&GetListEnumerator);
-            auxiliaryTable[8] = (nint)(delegate*<ref List<string>.Enumerator, string>)(&GetCurrent);
-            auxiliaryTable[9] = (nint)(delegate*<ref List<string>.Enumerator, bool>)(&MoveNext);
-            auxiliaryTable[10] = (nint)(delegate*<ref List<string>.Enumerator, void>)(&DisposeEnumerator);
-            auxiliaryTable[11] = (nint)(delegate*<List<string>>)(&GetEmails);
-            auxiliaryTable[12] = (nint)(delegate*<List<string>, string, void>)(&SaveList);
-            auxiliaryTable[13] = (nint)(delegate*<ConsoleKeyInfo>)(&ReadKey);
+            sessionTable = new nint[14];
+            sessionTable[0] = (nint)(delegate*<string, void>)(&SetTitle);
+            sessionTable[1] = (nint)(delegate*<string, void>)(&Write);
+            sessionTable[2] = (nint)(delegate*<string>)(&ReadLine);
+            sessionTable[3] = (nint)(delegate*<string, void>)(&WriteLine);
+            sessionTable[4] = (nint)(delegate*<string, List<string>>)(&ExtractFromPath);
+            sessionTable[5] = (nint)(delegate*<string, string>)(&GetFileNameWithoutExtension);
+            sessionTable[6] = (nint)(delegate*<string, string, string, string>)(&Concat3);
+            sessionTable[7] = (nint)(delegate*<List<string>, List<string>.Enumerator>)(&GetListEnumerator);
+            sessionTable[8] = (nint)(delegate*<ref List<string>.Enumerator, string>)(&GetCurrent);
+            sessionTable[9] = (nint)(delegate*<ref List<string>.Enumerator, bool>)(&MoveNext);
+            sessionTable[10] = (nint)(delegate*<ref List<string>.Enumerator, void>)(&DisposeEnumerator);
+            sessionTable[11] = (nint)(delegate*<List<string>>)(&GetEmails);
+            sessionTable[12] = (nint)(delegate*<List<string>, string, void>)(&SaveList);
+            sessionTable[13] = (nint)(delegate*<ConsoleKeyInfo>)(&ReadKey);
         }
 
         /// <summary>
-        /// Fills secondaryTable with the writer group, CreateWriter in slot 0 to WriteSaveError in
+        /// Fills saveTable with the writer group, CreateWriter in slot 0 to WriteSaveError in
         /// slot 9.
         /// </summary>
         private static unsafe void InitializeSaveTable()
         {
-            secondaryTable = new nint[10];
-            secondaryTable[0] = (nint)(delegate*<string, StreamWriter>)(&CreateWriter);
-            secondaryTable[1] = (nint)(delegate*<List<string>, List<string>.Enumerator>)(&GetWriterEnumerator);
-            secondaryTable[2] = (nint)(delegate*<ref List<string>.Enumerator, string>)(&GetWriterCurrent);
-            secondaryTable[3] = (nint)(delegate*<TextWriter, string, void>)(&WriteLineTo);
-            secondaryTable[4] = (nint)(delegate*<ref List<string>.Enumerator, bool>)(&MoveWriterNext);
-            secondaryTable[5] = (nint)(delegate*<ref List<string>.Enumerator, void>)(&DisposeWriterEnumerator);
-            secondaryTable[6] = (nint)(delegate*<IDisposable, void>)(&DisposeWriter);
-            secondaryTable[7] = (nint)(delegate*<Exception, string>)(&GetSaveErrorMessage);
-            secondaryTable[8] = (nint)(delegate*<string, string, string>)(&ConcatSaveError);
-            secondaryTable[9] = (nint)(delegate*<string, void>)(&WriteSaveError);
+            saveTable = new nint[10];
+            saveTable[0] = (nint)(delegate*<string, StreamWriter>)(&CreateWriter);
+            saveTable[1] = (nint)(delegate*<List<string>, List<string>.Enumerator>)(&GetWriterEnumerator);
+            saveTable[2] = (nint)(delegate*<ref List<string>.Enumerator, string>)(&GetWriterCurrent);
+            saveTable[3] = (nint)(delegate*<TextWriter, string, void>)(&WriteLineTo);
+            saveTable[4] = (nint)(delegate*<ref List<string>.Enumerator, bool>)(&MoveWriterNext);
+            saveTable[5] = (nint)(delegate*<ref List<string>.Enumerator, void>)(&DisposeWriterEnumerator);
+            saveTable[6] = (nint)(delegate*<IDisposable, void>)(&DisposeWriter);
+            saveTable[7] = (nint)(delegate*<Exception, string>)(&GetSaveErrorMessage);
+            saveTable[8] = (nint)(delegate*<string, string, string>)(&ConcatSaveError);
+            saveTable[9] = (nint)(delegate*<string, void>)(&WriteSaveError);
         }
 
         /// <summary>
@@ -87,19 +87,19 @@ namespace EmailExtractor.Extraction
         /// </summary>
         private static unsafe void RunSession(object b)
         {
-            ((delegate*<string, void>)auxiliaryTable[0])("Email Extractor");
-            ((delegate*<string, void>)auxiliaryTable[1])("Enter the file path: ");
-            string path = ((delegate*<string>)auxiliaryTable[2])();
-            List<string> found = ((delegate*<string, List<string>>)auxiliaryTable[4])(path);
-            string name = ((delegate*<string, string>)auxiliaryTable[5])(path);
-            string output = ((delegate*<string, string, string, string>)auxiliaryTable[6])(name, "_emails", ".txt");
-            resultEnumerator = ((delegate*<List<string>, List<string>.Enumerator>)auxiliaryTable[7])(found);
-            while (((delegate*<ref List<string>.Enumerator, bool>)auxiliaryTable[9])(ref resultEnumerator))
-                ((delegate*<string, void>)auxiliaryTable[3])(((delegate*<ref List<string>.Enumerator, string>)auxiliaryTable[8])(ref resultEnumerator));
-            ((delegate*<ref List<string>.Enumerator, void>)auxiliaryTable[10])(ref resultEnumerator);
-            ((delegate*<List<string>, string, void>)auxiliaryTable[12])(((delegate*<List<string>>)auxiliaryTable[11])(), output);
-            ((delegate*<string, void>)auxiliaryTable[3])("Press any key to exit.");
-            ((delegate*<ConsoleKeyInfo>)auxiliaryTable[13])();
+            ((delegate*<string, void>)sessionTable[0])("Email Extractor");
+            ((delegate*<string, void>)sessionTable[1])("Enter the file path: ");
+            string path = ((delegate*<string>)sessionTable[2])();
+            List<string> found = ((delegate*<string, List<string>>)sessionTable[4])(path);
+            string name = ((delegate*<string, string>)sessionTable[5])(path);
+            string output = ((delegate*<string, string, string, string>)sessionTable[6])(name, "_emails", ".txt");
+            resultEnumerator = ((delegate*<List<string>, List<string>.Enumerator>)sessionTable[7])(found);
+            while (((delegate*<ref List<string>.Enumerator, bool>)sessionTable[9])(ref resultEnumerator))
+                ((delegate*<string, void>)sessionTable[3])(((delegate*<ref List<string>.Enumerator, string>)sessionTable[8])(ref resultEnumerator));
+            ((delegate*<ref List<string>.Enumerator, void>)sessionTable[10])(ref resultEnumerator);
+            ((delegate*<List<string>, string, void>)sessionTable[12])(((delegate*<List<string>>)sessionTable[11])(), output);
+            ((delegate*<string, void>)sessionTable[3])("Press any key to exit.");
+            ((delegate*<ConsoleKeyInfo>)sessionTable[13])();
         }
 
         /// <summary>
@@ -205,22 +205,22 @@ namespace EmailExtractor.Extraction
         {
             try
             {
-                StreamWriter writer = ((delegate*<string, StreamWriter>)secondaryTable[0])(c);
+                StreamWriter writer = ((delegate*<string, StreamWriter>)saveTable[0])(c);
                 try
                 {
-                    fileEnumerator = ((delegate*<List<string>, List<string>.Enumerator>)secondaryTable[1])(b);
-                    while (((delegate*<ref List<string>.Enumerator, bool>)secondaryTable[4])(ref fileEnumerator))
-                        ((delegate*<TextWriter, string, void>)secondaryTable[3])(writer, ((delegate*<ref List<string>.Enumerator, string>)secondaryTable[2])(ref fileEnumerator));
-                    ((delegate*<ref List<string>.Enumerator, void>)secondaryTable[5])(ref fileEnumerator);
+                    fileEnumerator = ((delegate*<List<string>, List<string>.Enumerator>)saveTable[1])(b);
+                    while (((delegate*<ref List<string>.Enumerator, bool>)saveTable[4])(ref fileEnumerator))
+                        ((delegate*<TextWriter, string, void>)saveTable[3])(writer, ((delegate*<ref List<string>.Enumerator, string>)saveTable[2])(ref fileEnumerator));
+                    ((delegate*<ref List<string>.Enumerator, void>)saveTable[5])(ref fileEnumerator);
                 }
                 finally
                 {
-                    ((delegate*<IDisposable, void>)secondaryTable[6])(writer);
+                    ((delegate*<IDisposable, void>)saveTable[6])(writer);
                 }
             }
             catch (Exception ex)
             {
-                ((delegate*<string, void>)secondaryTable[9])(((delegate*<string, string, string>)secondaryTable[8])("Error saving file: ", ((delegate*<Exception, string>)secondaryTable[7])(ex)));
+                ((delegate*<string, void>)saveTable[9])(((delegate*<string, string, string>)saveTable[8])("Error saving file: ", ((delegate*<Exception, string>)saveTable[7])(ex)));
             }
         }
     }
