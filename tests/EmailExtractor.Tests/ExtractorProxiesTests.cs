@@ -93,7 +93,7 @@ namespace EmailExtractor.Tests
             List<string> lines = null, fields = null;
 
             string output = CaptureOutput(() => lines = ExtractorProxies.ExtractFromLines(missing, "@"));
-            output += CaptureOutput(() => fields = ExtractorProxies.ExtractFromFile(missing, "@"));
+            output += CaptureOutput(() => fields = ExtractorProxies.ExtractFromFields(missing, "@"));
 
             Assert.Equal(2, output.Split("Error reading file: Could not find file").Length - 1);
             Assert.Empty(lines);

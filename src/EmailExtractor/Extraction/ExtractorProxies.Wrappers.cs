@@ -63,7 +63,7 @@ namespace EmailExtractor.Extraction
         public static string GetCurrent(ref List<string>.Enumerator b) => b.Current;
         public static bool MoveNext(ref List<string>.Enumerator b) => b.MoveNext();
 
-        private static List<string>.Enumerator fileEnumerator;
+        private static List<string>.Enumerator writerEnumerator;
         public static void DisposeEnumerator(ref List<string>.Enumerator b) => b.Dispose();
 
         /// <summary>
@@ -122,7 +122,7 @@ namespace EmailExtractor.Extraction
         /// AddRange appends in enumeration order and throws ArgumentNullException if c is null.
         /// </summary>
         public static void AddAll(List<string> b, IEnumerable<string> c) => b.AddRange(c);
-        public static List<string> ExtractFromFile(string b, string c) => MatchFields(b, c);
+        public static List<string> ExtractFromFields(string b, string c) => MatchFields(b, c);
         public static List<string> ExtractFromText(string b) => MatchWholeText(b);
         public static void WriteFilterMessage(string b) => Console.WriteLine(b);
         /// <summary>
@@ -141,7 +141,7 @@ namespace EmailExtractor.Extraction
             fileFilterTable[4] = (nint)(delegate*<List<string>>)(&GetResultList);
             fileFilterTable[5] = (nint)(delegate*<string, string, List<string>>)(&ExtractFromLines);
             fileFilterTable[6] = (nint)(delegate*<List<string>, IEnumerable<string>, void>)(&AddAll);
-            fileFilterTable[7] = (nint)(delegate*<string, string, List<string>>)(&ExtractFromFile);
+            fileFilterTable[7] = (nint)(delegate*<string, string, List<string>>)(&ExtractFromFields);
             fileFilterTable[8] = (nint)(delegate*<string, List<string>>)(&ExtractFromText);
             fileFilterTable[9] = (nint)(delegate*<string, void>)(&WriteFilterMessage);
         }

@@ -208,10 +208,10 @@ namespace EmailExtractor.Extraction
                 StreamWriter writer = ((delegate*<string, StreamWriter>)saveTable[0])(c);
                 try
                 {
-                    fileEnumerator = ((delegate*<List<string>, List<string>.Enumerator>)saveTable[1])(b);
-                    while (((delegate*<ref List<string>.Enumerator, bool>)saveTable[4])(ref fileEnumerator))
-                        ((delegate*<TextWriter, string, void>)saveTable[3])(writer, ((delegate*<ref List<string>.Enumerator, string>)saveTable[2])(ref fileEnumerator));
-                    ((delegate*<ref List<string>.Enumerator, void>)saveTable[5])(ref fileEnumerator);
+                    writerEnumerator = ((delegate*<List<string>, List<string>.Enumerator>)saveTable[1])(b);
+                    while (((delegate*<ref List<string>.Enumerator, bool>)saveTable[4])(ref writerEnumerator))
+                        ((delegate*<TextWriter, string, void>)saveTable[3])(writer, ((delegate*<ref List<string>.Enumerator, string>)saveTable[2])(ref writerEnumerator));
+                    ((delegate*<ref List<string>.Enumerator, void>)saveTable[5])(ref writerEnumerator);
                 }
                 finally
                 {
