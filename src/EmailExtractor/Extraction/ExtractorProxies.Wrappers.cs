@@ -19,7 +19,7 @@ namespace EmailExtractor.Extraction
     {
 
         /// <summary>
-        /// Shared and mutable, and no shown code clears it. List&lt;T&gt; keeps duplicates, so an
+        /// Shared and mutable, and the program never clears it. List&lt;T&gt; keeps duplicates, so an
         /// address found twice, or in two files, appears twice.
         /// </summary>
         public static List<string> Emails = new List<string>();
@@ -336,7 +336,7 @@ namespace EmailExtractor.Extraction
 internal class Module
 {
     /// <summary>
-    /// new byte() is 0, so the flag starts at 0.
+    /// Starts at 0.
     /// </summary>
-    public static byte InitializationFlag = new byte();
+    public static byte InitializationFlag;
 }
